@@ -1,0 +1,15 @@
+using System.ComponentModel.Design;
+
+namespace Web.Framework.Common.Infrastructure.DependencyContainerRegistrar
+{
+    public abstract class LightInjectDependencyRegistrar
+    {
+        /// <summary>
+        /// Empty by default; subclasses override it to add registrations.
+        /// </summary>
+        public virtual void Load(ServiceContainer serviceContainer)
+        {
+            
+        }
+    }
+}

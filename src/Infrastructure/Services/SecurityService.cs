@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Web;
+using Microsoft.AspNet.Identity;
+using Microsoft.AspNet.Identity.Owin;
+using Web.Framework.Common.Domain.Identity;
+using Web.Framework.Common.Infrastructure.Configuration;
+using Web.Framework.Common.Infrastructure.Security;
+
+namespace Web.Framework.Common.Infrastructure.Services
+{
+    public class SecurityService : ISecurityService
+    {
+        private readonly ApplicationSignInManager _signInManager;
+        public SecurityService(ApplicationSignInManager signInManager)
+        {
+            _signInManager = signInManager;
+        }
+
+        public async Task<SignInStatus> Login(Models.LoginModel item)
+        {
+            // The final false disables lockout counting on failed attempts. A null RememberMe
+            // counts as false.
+            var res = await _signInManager.PasswordSignInAsync(item.Email, item.Password, item.RememberMe.GetValueOrDefault(), false);
+            return res;
+        }
+    }
+}

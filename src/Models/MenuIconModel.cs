@@ -1,0 +1,7 @@
+namespace Web.Framework.Common.Models
+{
+    public class MenuIconModel
+    {
+        public string FontName { get; set; }
+    }
+}

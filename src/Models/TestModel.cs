@@ -1,0 +1,7 @@
+namespace Web.Framework.Common.Models
+{
+    public class TestModel
+    {
+        public string Test { get; set; }
+    }
+}

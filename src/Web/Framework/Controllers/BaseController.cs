@@ -1,0 +1,8 @@
+using System.Web.Mvc;
+
+namespace Web.Framework.Controllers
+{
+    public class BaseController : Controller
+    {
+    }
+}
