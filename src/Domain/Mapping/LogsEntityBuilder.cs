@@ -2,7 +2,7 @@ using FluentMigrator;
 using FluentMigrator.Builders.Create.Table;
 using Web.Framework.Common.Domain.Builders;
 using Web.Framework.Common.Domain.Entity;
-using Web.Framework.Common.Domain.Extension;
+using Web.Framework.Common.Domain.Schema;
 using Web.Framework.Common.Infrastructure.Services.Interfaces;
 
 namespace Web.Framework.Common.Domain.Mapping

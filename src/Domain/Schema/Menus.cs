@@ -3,7 +3,6 @@ using FluentMigrator;
 using FluentMigrator.Builders.Create.Table;
 using TableAttribute = System.ComponentModel.DataAnnotations.Schema.TableAttribute;
 using Web.Framework.Common.Domain.Builders;
-using Web.Framework.Common.Domain.Extension;
 using Web.Framework.Common.Infrastructure.Services.Interfaces;
 
 namespace Web.Framework.Common.Domain.Schema

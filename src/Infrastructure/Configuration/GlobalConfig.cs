@@ -1,5 +1,10 @@
+using System;
+using System.Configuration;
+using System.Linq;
 using AutoMapper;
 using AutoMapper.Configuration;
+using FluentMigrator.Runner;
+using FluentMigrator.Runner.Generators.SQLite;
 using LightInject;
 using LightInject.Microsoft.DependencyInjection;
 using Microsoft.AspNet.Identity;
@@ -7,12 +12,13 @@ using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Extensions.DependencyInjection;
 using System.Web;
 using System.Web.Mvc;
-using Web.Framework.Common.Domain.Attachment;
+using System.Web.Routing;
 using Web.Framework.Common.Domain.Builders;
 using Web.Framework.Common.Domain.Identity;
 using Web.Framework.Common.Factories;
 using Web.Framework.Common.Infrastructure.Security;
 using Web.Framework.Common.Infrastructure.Services;
+using Web.Framework.Common.Infrastructure.Services.Interfaces;
 
 namespace Web.Framework.Common.Infrastructure.Configuration
 {
@@ -36,6 +42,22 @@ namespace Web.Framework.Common.Infrastructure.Configuration
             // The user manager comes from the OWIN context and therefore needs a live HTTP
             // request.
             services.AddScoped<ApplicationUserManager>(x => HttpContext.Current.GetOwinContext().GetUserManager<ApplicationUserManager>());
+            services.AddScoped<ApplicationSignInManager>(x => HttpContext.Current.GetOwinContext().Get<ApplicationSignInManager>());
+            // Migrations are built from this collection, with the services they take.
+            services.AddFluentMigratorCore().ConfigureRunner(runner => runner
+                .AddSQLite()
+                .AddSQLiteBridge()
+                .WithGlobalConnectionString(ConfigurationManager.ConnectionStrings["ModelDb"].ConnectionString)
+                .ScanIn(typeof(GlobalConfig).Assembly).For.Migrations());
+            services.AddTransient<IMigrationManager, MigrationManager>();
+            services.AddTransient(typeof(IRepository<>), typeof(Repository<>));
+            services.AddTransient<IHomeService, HomeService>();
+            services.AddTransient<IFileUploadService, FileUploadService>();
+            services.AddTransient<IMenuBuilderService, MenuBuilderService>();
+            services.AddTransient<IMenuBuilderModelFactory, MenuBuilderModelFactory>();
+            services.AddTransient<IUserService, UserService>();
+            services.AddTransient<ILogsService, LogsService>();
+            services.AddTransient<ISecurityService, SecurityService>();
             var container = new ServiceContainer();
             // The provider returned here is discarded. The container itself holds the
             // registrations.
@@ -56,7 +78,11 @@ namespace Web.Framework.Common.Infrastructure.Configuration
 
         protected virtual void Application_Start()
         {
-
+            // Every IRouteConfig of the loaded assemblies adds its routes.
+            var routeConfigs = AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(x => x.GetTypes().Where(m => typeof(IRouteConfig).IsAssignableFrom(m) && !m.IsAbstract));
+            foreach (var routeConfig in routeConfigs)
+                ((IRouteConfig)Activator.CreateInstance(routeConfig)).Route(RouteTable.Routes);
         }
 
 

@@ -1,4 +1,3 @@
-using System.Web.Http;
 using Owin;
 
 namespace Web.Framework.Common.Infrastructure.Configuration

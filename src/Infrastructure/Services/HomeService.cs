@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using Web.Framework.Common.Infrastructure.Services.Interfaces;
-using Web.Framework.Data.Repository;
 
 namespace Web.Framework.Common.Infrastructure.Services
 {

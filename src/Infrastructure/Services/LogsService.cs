@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using Web.Framework.Common.Domain.Entity;
 using Web.Framework.Common.Infrastructure.Services.Interfaces;
-using Web.Framework.Data.Repository;
 
 namespace Web.Framework.Common.Infrastructure.Services
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Web.Framework.Common.Domain.Schema;
 using Web.Framework.Common.Infrastructure.Services.Interfaces;
-using Web.Framework.Data.Repository;
 
 namespace Web.Framework.Common.Infrastructure.Services
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Web;
 using Web.Framework.Common.Domain.Identity;
 using Web.Framework.Common.Infrastructure.Services.Interfaces;
-using Web.Framework.Data.Repository;
 
 namespace Web.Framework.Common.Infrastructure.Services
 {

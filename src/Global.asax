@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="Web.Framework.Common.Infrastructure.Configuration.GlobalConfig" %>

@@ -1,0 +1,79 @@
+// Stand-in for Microsoft.AspNet.Identity.Owin (not served here): per-request managers kept in the
+// OWIN context, and the SignInManager's password sign-in.
+using System;
+using System.Threading.Tasks;
+using Microsoft.AspNet.Identity;
+using Microsoft.AspNet.Identity.Owin;
+using Microsoft.Owin;
+using Microsoft.Owin.Security;
+
+namespace Microsoft.AspNet.Identity.Owin
+{
+    public enum SignInStatus
+    {
+        Success,
+        LockedOut,
+        RequiresVerification,
+        Failure
+    }
+
+    public class IdentityFactoryOptions<T> where T : IDisposable
+    {
+    }
+
+    public static class OwinContextExtensions
+    {
+        public static T Get<T>(this IOwinContext context) => context.Get<T>(typeof(T).FullName);
+
+        public static T GetUserManager<T>(this IOwinContext context) => context.Get<T>();
+    }
+
+    public class SignInManager<TUser, TKey> : IDisposable where TUser : class, IUser<TKey> where TKey : IEquatable<TKey>
+    {
+        public SignInManager(UserManager<TUser, TKey> userManager, IAuthenticationManager authenticationManager)
+        {
+            UserManager = userManager;
+            AuthenticationManager = authenticationManager;
+        }
+
+        public string AuthenticationType { get; set; } = "ApplicationCookie";
+        public UserManager<TUser, TKey> UserManager { get; set; }
+        public IAuthenticationManager AuthenticationManager { get; set; }
+
+        /// <summary>
+        /// Signs the user in when the password matches. No lockout is kept, so shouldLockout
+        /// changes nothing.
+        /// </summary>
+        public virtual async Task<SignInStatus> PasswordSignInAsync(string userName, string password, bool isPersistent, bool shouldLockout)
+        {
+            var user = await UserManager.FindAsync(userName, password);
+            if (user == null)
+                return SignInStatus.Failure;
+            AuthenticationManager.SignIn(await UserManager.CreateIdentityAsync(user, AuthenticationType));
+            return SignInStatus.Success;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
+
+namespace Owin
+{
+    public static class AppBuilderExtensions
+    {
+        public static IAppBuilder CreatePerOwinContext<T>(this IAppBuilder app, Func<T> createCallback) where T : class, IDisposable
+            => app.CreatePerOwinContext<T>((options, context) => createCallback());
+
+        /// <summary>
+        /// Makes one T per request and keeps it in the OWIN context.
+        /// </summary>
+        public static IAppBuilder CreatePerOwinContext<T>(this IAppBuilder app, Func<IdentityFactoryOptions<T>, IOwinContext, T> createCallback) where T : class, IDisposable
+            => app.Use(new Func<IOwinContext, Func<Task>, Task>((context, next) =>
+            {
+                context.Set(typeof(T).FullName, createCallback(new IdentityFactoryOptions<T>(), context));
+                return next();
+            }));
+    }
+}

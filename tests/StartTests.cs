@@ -1,0 +1,23 @@
+using System.Web.Mvc;
+using Web.Framework.Controllers;
+using Xunit;
+
+namespace Web.Framework.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void MigrationScreenComesFromTheContainersController()
+        {
+            TestHost.NewAppData();
+            var context = TestHost.Request("/Migration");
+
+            var route = context.Request.RequestContext.RouteData;
+            Assert.Equal("Migration", route.Values["controller"]);
+            Assert.Equal("Index", route.Values["action"]);
+            // MVC's controller activator asks the resolver that EnableMvc set.
+            var view = Assert.IsType<ViewResult>(TestHost.Resolve<MigrationController>().Index());
+            Assert.Equal("", view.ViewName);
+        }
+    }
+}

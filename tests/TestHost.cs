@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Security.Claims;
+using System.Text;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Microsoft.Owin.Host.SystemWeb;
+using Web.Framework.Common.Infrastructure.Configuration;
+using Web.Framework.Common.Infrastructure.Services.Interfaces;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Web.Framework.Tests
+{
+    /// <summary>
+    /// Plays the web host: the application as GlobalConfig builds it at start, one request at a
+    /// time on an App_Data of its own, and the OWIN module run for each request.
+    /// </summary>
+    public static class TestHost
+    {
+        public static readonly GlobalConfig Application = Start();
+        private static readonly Lazy<string> Migrated = new Lazy<string>(() =>
+        {
+            var appData = NewAppData();
+            Request("/Migration/Migration", "POST");
+            Resolve<IMigrationManager>().Run();
+            return appData;
+        });
+
+        private static GlobalConfig Start()
+        {
+            // The application's virtual root, as the host sets it.
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            var application = new GlobalConfig();
+            // ASP.NET runs Application_Start once, as here.
+            typeof(GlobalConfig).GetMethod("Application_Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(application, null);
+            return application;
+        }
+
+        public static string AppRoot { get; private set; }
+
+        /// <summary>
+        /// A fresh web root whose App_Data holds the shipped files and no database yet.
+        /// </summary>
+        public static string NewAppData()
+        {
+            AppRoot = Path.Combine(Path.GetTempPath(), "web-framework-tests", Guid.NewGuid().ToString("N"));
+            var appData = Path.Combine(AppRoot, "App_Data");
+            Directory.CreateDirectory(appData);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "fontawesome.json"), Path.Combine(appData, "fontawesome.json"));
+            AppDomain.CurrentDomain.SetData("DataDirectory", appData);
+            return appData;
+        }
+
+        /// <summary>
+        /// Switches to the shared App_Data that the migrations and the seed have been run on.
+        /// </summary>
+        public static void UseMigratedDatabase()
+        {
+            AppRoot = Path.GetDirectoryName(Migrated.Value);
+            AppDomain.CurrentDomain.SetData("DataDirectory", Migrated.Value);
+        }
+
+        /// <summary>
+        /// Starts a request: HttpContext.Current, the OWIN pipeline, then its route.
+        /// </summary>
+        public static HttpContext Request(string path, string method = "GET", string form = null, ClaimsPrincipal user = null)
+        {
+            var worker = _worker = new WorkerRequest(path, method, form);
+            var context = new HttpContext(worker);
+            HttpContext.Current = context;
+            if (user != null)
+                context.User = user;
+            // The host's order: the OWIN module after authentication, then routing.
+            if (OwinHttpModule.Run(context))
+                context.Response.Flush();
+            else
+                new UrlRoutingModule().PostResolveRequestCache(new HttpContextWrapper(context));
+            return context;
+        }
+
+        private static WorkerRequest _worker;
+
+        /// <summary>
+        /// What the last request sent back once flushed.
+        /// </summary>
+        public static string ResponseBody => _worker.Body.ToString();
+
+        public static T Resolve<T>() => DependencyResolver.Current.GetService<T>();
+
+        private class WorkerRequest : HttpWorkerRequest
+        {
+            private readonly string _path, _query, _method;
+            private readonly byte[] _body;
+
+            public WorkerRequest(string url, string method, string form)
+            {
+                var parts = url.Split(new[] { '?' }, 2);
+                _path = parts[0];
+                _query = parts.Length > 1 ? parts[1] : "";
+                _method = method;
+                _body = form == null ? null : Encoding.UTF8.GetBytes(form);
+            }
+
+            public StringBuilder Body { get; } = new StringBuilder();
+            public override string GetUriPath() => _path;
+            public override string GetQueryString() => _query;
+            public override string GetRawUrl() => _query == "" ? _path : _path + "?" + _query;
+            public override string GetHttpVerbName() => _method;
+            public override string GetHttpVersion() => "HTTP/1.1";
+            public override string GetRemoteAddress() => "127.0.0.1";
+            public override int GetRemotePort() => 50000;
+            public override string GetLocalAddress() => "127.0.0.1";
+            public override int GetLocalPort() => 80;
+            public override string GetServerName() => "localhost";
+            public override string GetFilePath() => _path;
+            public override string GetAppPath() => "/";
+            public override string GetAppPathTranslated() => AppRoot;
+            public override string MapPath(string virtualPath) => Path.Combine(AppRoot, virtualPath.TrimStart('~', '/'));
+            public override byte[] GetPreloadedEntityBody() => _body;
+            public override bool IsEntireEntityBodyIsPreloaded() => true;
+            public override int GetTotalEntityBodyLength() => _body?.Length ?? 0;
+
+            public override string GetKnownRequestHeader(int index)
+            {
+                if (_body == null)
+                    return null;
+                return index == HeaderContentType ? "application/x-www-form-urlencoded"
+                    : index == HeaderContentLength ? _body.Length.ToString() : null;
+            }
+
+            public override void SendStatus(int statusCode, string statusDescription) { }
+            public override void SendKnownResponseHeader(int index, string value) { }
+            public override void SendUnknownResponseHeader(string name, string value) { }
+            public override void SendResponseFromMemory(byte[] data, int length) => Body.Append(Encoding.UTF8.GetString(data, 0, length));
+            public override void SendResponseFromFile(string filename, long offset, long length) { }
+            public override void SendResponseFromFile(IntPtr handle, long offset, long length) { }
+            public override void FlushResponse(bool finalFlush) { }
+            public override void EndOfRequest() { }
+        }
+    }
+}
