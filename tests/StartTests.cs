@@ -9,7 +9,7 @@ namespace Web.Framework.Tests
         [Fact]
         public void MigrationScreenComesFromTheContainersController()
         {
-            TestHost.NewAppData();
+            TestHost.NewDatabase();
             var context = TestHost.Request("/Migration");
 
             var route = context.Request.RequestContext.RouteData;

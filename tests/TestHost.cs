@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data.SQLite;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Claims;
 using System.Text;
 using System.Web;
@@ -11,8 +16,6 @@ using Web.Framework.Common.Infrastructure.Configuration;
 using Web.Framework.Common.Infrastructure.Services.Interfaces;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Web.Framework.Tests
 {
     /// <summary>
@@ -21,46 +24,54 @@ namespace Web.Framework.Tests
     /// </summary>
     public static class TestHost
     {
+        /// <summary>
+        /// A web root holding the shipped App_Data files.
+        /// </summary>
+        public static readonly string AppRoot = Path.Combine(Path.GetTempPath(), "web-framework-tests", Guid.NewGuid().ToString("N"));
         public static readonly GlobalConfig Application = Start();
         private static readonly Lazy<string> Migrated = new Lazy<string>(() =>
         {
-            var appData = NewAppData();
+            var database = NewDatabase();
             Request("/Migration/Migration", "POST");
             Resolve<IMigrationManager>().Run();
-            return appData;
+            return database;
         });
 
         private static GlobalConfig Start()
         {
-            // The application's virtual root, as the host sets it.
+            Directory.CreateDirectory(Path.Combine(AppRoot, "App_Data"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "fontawesome.json"), Path.Combine(AppRoot, "App_Data", "fontawesome.json"));
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            NewDatabase();
+            // Mono's System.Web swaps in a web configuration system that finds no Web.config outside a
+            // hosted application; the tests keep reading the same settings from App.config.
+            var configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            var appConfig = configSystem.GetValue(null);
+            RuntimeHelpers.RunClassConstructor(typeof(HttpRuntime).TypeHandle);
+            configSystem.SetValue(null, appConfig);
+            // ASP.NET builds the application inside the first request, and runs Application_Start once.
+            Request("/");
             var application = new GlobalConfig();
-            // ASP.NET runs Application_Start once, as here.
             typeof(GlobalConfig).GetMethod("Application_Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(application, null);
             return application;
         }
 
-        public static string AppRoot { get; private set; }
-
         /// <summary>
-        /// A fresh web root whose App_Data holds the shipped files and no database yet.
+        /// Points the ModelDb connection at a new, empty database file.
         /// </summary>
-        public static string NewAppData()
+        public static string NewDatabase()
         {
-            AppRoot = Path.Combine(Path.GetTempPath(), "web-framework-tests", Guid.NewGuid().ToString("N"));
-            var appData = Path.Combine(AppRoot, "App_Data");
-            Directory.CreateDirectory(appData);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "fontawesome.json"), Path.Combine(appData, "fontawesome.json"));
-            AppDomain.CurrentDomain.SetData("DataDirectory", appData);
-            return appData;
+            var directory = Path.Combine(AppRoot, "Databases", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            AppDomain.CurrentDomain.SetData("DataDirectory", directory);
+            return directory;
         }
 
         /// <summary>
-        /// Switches to the shared App_Data that the migrations and the seed have been run on.
+        /// Switches to the shared database that the migrations and the seed have been run on.
         /// </summary>
         public static void UseMigratedDatabase()
         {
-            AppRoot = Path.GetDirectoryName(Migrated.Value);
             AppDomain.CurrentDomain.SetData("DataDirectory", Migrated.Value);
         }
 
@@ -90,6 +101,25 @@ namespace Web.Framework.Tests
         public static string ResponseBody => _worker.Body.ToString();
 
         public static T Resolve<T>() => DependencyResolver.Current.GetService<T>();
+
+        /// <summary>
+        /// Rows of a query on the current database, columns joined by '|'.
+        /// </summary>
+        public static List<string> Query(string sql, params object[] values)
+        {
+            using (var connection = new SQLiteConnection(ConfigurationManager.ConnectionStrings["ModelDb"].ConnectionString))
+            using (var command = new SQLiteCommand(sql, connection))
+            {
+                connection.Open();
+                for (var i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                var rows = new List<string>();
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read())
+                        rows.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(reader.GetValue)));
+                return rows;
+            }
+        }
 
         private class WorkerRequest : HttpWorkerRequest
         {
