@@ -140,7 +140,7 @@ namespace Web.Framework.Tests
             public override string GetQueryString() => _query;
             public override string GetRawUrl() => _query == "" ? _path : _path + "?" + _query;
             public override string GetHttpVerbName() => _method;
-            public override string GetHttpVersion() => "HTTP/1.1";
+            public override string GetHttpVersion() => "HTTP/1.0";
             public override string GetRemoteAddress() => "127.0.0.1";
             public override int GetRemotePort() => 50000;
             public override string GetLocalAddress() => "127.0.0.1";
