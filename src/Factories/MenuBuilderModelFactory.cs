@@ -68,7 +68,7 @@ namespace Web.Framework.Common.Factories
             model.Actions = GetAction(menu.ControllerName);
             // The icon list is read from app_data on every call and needs a current HTTP request
             // to map the path.
-            var json = JsonConvert.DeserializeObject<List<string>>(File.ReadAllText(HttpContext.Current.Server.MapPath("~/app_data/fontawesome.json")));
+            var json = JsonConvert.DeserializeObject<List<string>>(File.ReadAllText(HttpContext.Current.Server.MapPath("~/App_Data/fontawesome.json")));
             model.MenuIcons = json.Select(x => new MenuIconModel
             {
                 FontName = x
