@@ -83,6 +83,16 @@ namespace Web.Framework.Tests
                 Assert.Equal("The user name or password is incorrect.", (string)body["error_description"]);
         }
 
+        [Theory]
+        [InlineData("http://elsewhere.example/", 400)]
+        [InlineData("http://localhost/", 200)]
+        public void AuthorizeEndpointTakesOnlyTheApplicationsOwnRedirect(string redirectUri, int status)
+        {
+            var context = TestHost.Request("/Authorize?client_id=self&redirect_uri=" + HttpUtility.UrlEncode(redirectUri));
+
+            Assert.Equal(status, context.Response.StatusCode);
+        }
+
         [Fact]
         public void RoleFilterLetsRootThroughAndRedirectsOthers()
         {
