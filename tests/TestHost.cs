@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Security.Claims;
 using System.Text;
 using System.Web;
 using System.Web.Mvc;
@@ -14,7 +13,6 @@ using System.Web.Routing;
 using Microsoft.Owin.Host.SystemWeb;
 using Web.Framework.Common.Infrastructure.Configuration;
 using Web.Framework.Common.Infrastructure.Services.Interfaces;
-using Xunit;
 
 namespace Web.Framework.Tests
 {
@@ -78,13 +76,10 @@ namespace Web.Framework.Tests
         /// <summary>
         /// Starts a request: HttpContext.Current, the OWIN pipeline, then its route.
         /// </summary>
-        public static HttpContext Request(string path, string method = "GET", string form = null, ClaimsPrincipal user = null)
+        public static HttpContext Request(string path, string method = "GET", string form = null)
         {
-            var worker = _worker = new WorkerRequest(path, method, form);
-            var context = new HttpContext(worker);
+            var context = new HttpContext(_worker = new WorkerRequest(path, method, form));
             HttpContext.Current = context;
-            if (user != null)
-                context.User = user;
             // The host's order: the OWIN module after authentication, then routing.
             if (OwinHttpModule.Run(context))
                 context.Response.Flush();
