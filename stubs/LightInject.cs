@@ -40,15 +40,7 @@ namespace LightInject
         private IServiceFactory Factory()
         {
             var http = HttpContext.Current;
-            if (http == null)
-                return _container;
-            var scope = http.Items[_container] as Scope;
-            if (scope == null)
-            {
-                http.Items[_container] = scope = new Scope(_container);
-                OwinHttpModule.Disposables(http).Add(scope);
-            }
-            return scope;
+            return http == null ? (IServiceFactory)_container : OwinHttpModule.PerRequest(http, _container, () => new Scope(_container));
         }
     }
 }
@@ -72,15 +64,7 @@ namespace LightInject.Microsoft.DependencyInjection
         private static IServiceProvider RequestProvider(ServiceProvider provider)
         {
             var http = HttpContext.Current;
-            if (http == null)
-                return provider;
-            var scope = http.Items[provider] as IServiceScope;
-            if (scope == null)
-            {
-                http.Items[provider] = scope = provider.CreateScope();
-                OwinHttpModule.Disposables(http).Add(scope);
-            }
-            return scope.ServiceProvider;
+            return http == null ? provider : OwinHttpModule.PerRequest(http, provider, provider.CreateScope).ServiceProvider;
         }
     }
 }

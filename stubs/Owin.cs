@@ -136,7 +136,7 @@ namespace Microsoft.Owin.Host.SystemWeb
     using Middleware = Func<IOwinContext, Func<Task>, Task>;
 
     /// <summary>
-    /// Registered in Web.config. Disposables put in <see cref="Disposables"/> end with the request.
+    /// Registered in Web.config. What <see cref="PerRequest"/> makes ends with the request.
     /// </summary>
     public class OwinHttpModule : IHttpModule
     {
@@ -161,7 +161,21 @@ namespace Microsoft.Owin.Host.SystemWeb
         {
         }
 
-        public static List<IDisposable> Disposables(HttpContext httpContext)
+        /// <summary>
+        /// The request's T under this key, made on first use and disposed when the request ends.
+        /// </summary>
+        public static T PerRequest<T>(HttpContext httpContext, object key, Func<T> create) where T : class, IDisposable
+        {
+            var value = httpContext.Items[key] as T;
+            if (value == null)
+            {
+                httpContext.Items[key] = value = create();
+                Disposables(httpContext).Add(value);
+            }
+            return value;
+        }
+
+        private static List<IDisposable> Disposables(HttpContext httpContext)
         {
             var list = httpContext.Items[typeof(OwinHttpModule)] as List<IDisposable>;
             if (list == null)
