@@ -1,8 +1,8 @@
 // Stand-in for Microsoft.Owin.Security.OAuth (not served here): the authorization server's token
-// endpoint (password grant) and authorize endpoint, every decision taken by the provider.
+// endpoint (password grant) and authorize endpoint, every decision taken by the provider, and bearer
+// authentication with the tokens it issues.
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Web;
 using Microsoft.Owin;
@@ -108,6 +108,24 @@ namespace Owin
 {
     public static class OAuthAuthorizationServerExtensions
     {
+        private const string Bearer = "Bearer";
+
+        /// <summary>
+        /// The authorization server, then bearer authentication: a request with
+        /// "Authorization: Bearer access_token" has the token's identity as its user.
+        /// </summary>
+        public static IAppBuilder UseOAuthBearerTokens(this IAppBuilder app, OAuthAuthorizationServerOptions options)
+            => app.UseOAuthAuthorizationServer(options).Use(new Func<IOwinContext, Func<Task>, Task>((context, next) =>
+            {
+                var http = ((OwinContext)context).HttpContext;
+                var authorization = http.Request.Headers["Authorization"];
+                var user = authorization != null && authorization.StartsWith(Bearer + " ", StringComparison.OrdinalIgnoreCase)
+                    ? TicketProtector.Unprotect(authorization.Substring(Bearer.Length + 1).Trim(), Bearer) : null;
+                if (user != null)
+                    http.User = user;
+                return next();
+            }));
+
         public static IAppBuilder UseOAuthAuthorizationServer(this IAppBuilder app, OAuthAuthorizationServerOptions options)
             => app.Use(new Func<IOwinContext, Func<Task>, Task>((context, next) => Invoke(options, (OwinContext)context, next)));
 
@@ -167,12 +185,9 @@ namespace Owin
             }
             var tokenContext = new OAuthTokenEndpointContext(grant.Ticket);
             await options.Provider.TokenEndpoint(tokenContext);
-            var token = new byte[32];
-            using (var random = RandomNumberGenerator.Create())
-                random.GetBytes(token);
             var response = new Dictionary<string, object>
             {
-                ["access_token"] = Convert.ToBase64String(token),
+                ["access_token"] = TicketProtector.Protect(new[] { tokenContext.Identity }, DateTime.UtcNow + options.AccessTokenExpireTimeSpan, Bearer),
                 ["token_type"] = "bearer",
                 ["expires_in"] = (long)options.AccessTokenExpireTimeSpan.TotalSeconds
             };

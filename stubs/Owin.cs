@@ -1,15 +1,21 @@
-// Stand-in for Owin, Microsoft.Owin, Microsoft.Owin.Security and Microsoft.Owin.Host.SystemWeb
-// (not served here): a per-request OWIN context over System.Web's HttpContext, and an HttpModule
-// that builds the pipeline once from the [assembly: OwinStartup] class and runs it on each request.
+// Stand-in for Owin, Microsoft.Owin, Microsoft.Owin.Security, Microsoft.Owin.Security.Cookies and
+// Microsoft.Owin.Host.SystemWeb (not served here): a per-request OWIN context over System.Web's
+// HttpContext, the authentication cookie, and an HttpModule that builds the pipeline once from the
+// [assembly: OwinStartup] class and runs it on each request.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Security.Claims;
+using System.Text;
 using System.Threading.Tasks;
 using System.Web;
+using System.Web.Security;
 using Microsoft.Owin;
 using Microsoft.Owin.Security;
+using Microsoft.Owin.Security.Cookies;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Owin;
 
 namespace Owin
@@ -92,11 +98,17 @@ namespace Microsoft.Owin
         }
 
         /// <summary>
+        /// What the authentication middlewares do with a sign-in beyond this request.
+        /// </summary>
+        internal event Action<ClaimsIdentity[]> SignedIn;
+
+        /// <summary>
         /// The signed-in identities become the request's user.
         /// </summary>
         public void SignIn(params ClaimsIdentity[] identities)
         {
             HttpContext.User = new ClaimsPrincipal(identities);
+            SignedIn?.Invoke(identities);
         }
     }
 }
@@ -118,6 +130,42 @@ namespace Microsoft.Owin.Security
         public IDictionary<string, string> Dictionary { get; }
     }
 
+    /// <summary>
+    /// Identities and their expiry, protected with the machine key so that a client can neither read
+    /// nor alter them: the authentication cookie and the bearer token.
+    /// </summary>
+    internal static class TicketProtector
+    {
+        public static string Protect(IEnumerable<ClaimsIdentity> identities, DateTime expiresUtc, string purpose)
+        {
+            var ticket = new
+            {
+                expires = expiresUtc.Ticks,
+                identities = identities.Select(i => new { type = i.AuthenticationType, claims = i.Claims.Select(c => new[] { c.Type, c.Value }) })
+            };
+            return HttpServerUtility.UrlTokenEncode(MachineKey.Protect(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(ticket)), purpose));
+        }
+
+        /// <summary>
+        /// The user that the value holds; null when it is altered, expired or unreadable.
+        /// </summary>
+        public static ClaimsPrincipal Unprotect(string value, string purpose)
+        {
+            try
+            {
+                var ticket = JObject.Parse(Encoding.UTF8.GetString(MachineKey.Unprotect(HttpServerUtility.UrlTokenDecode(value), purpose)));
+                if ((long)ticket["expires"] <= DateTime.UtcNow.Ticks)
+                    return null;
+                return new ClaimsPrincipal(ticket["identities"].Select(i =>
+                    new ClaimsIdentity(i["claims"].Select(c => new Claim((string)c[0], (string)c[1])), (string)i["type"])));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+
     public class AuthenticationTicket
     {
         public AuthenticationTicket(ClaimsIdentity identity, AuthenticationProperties properties)
@@ -128,6 +176,38 @@ namespace Microsoft.Owin.Security
 
         public ClaimsIdentity Identity { get; }
         public AuthenticationProperties Properties { get; }
+    }
+}
+
+namespace Microsoft.Owin.Security.Cookies
+{
+    public class CookieAuthenticationOptions
+    {
+    }
+}
+
+namespace Owin
+{
+    public static class CookieAuthenticationExtensions
+    {
+        private const string CookieName = ".AspNet.Cookies";
+        private static readonly TimeSpan Lifetime = TimeSpan.FromDays(14);
+
+        /// <summary>
+        /// A sign-in is written to the authentication cookie, and a request carrying that cookie
+        /// has its identities as the user.
+        /// </summary>
+        public static IAppBuilder UseCookieAuthentication(this IAppBuilder app, CookieAuthenticationOptions options)
+            => app.Use(new Func<IOwinContext, Func<Task>, Task>((context, next) =>
+            {
+                var http = ((OwinContext)context).HttpContext;
+                var cookie = http.Request.Cookies[CookieName];
+                var user = cookie == null ? null : TicketProtector.Unprotect(cookie.Value, CookieName);
+                if (user != null)
+                    http.User = user;
+                ((OwinContext)context).SignedIn += identities => http.Response.Cookies.Add(new HttpCookie(CookieName, TicketProtector.Protect(identities, DateTime.UtcNow + Lifetime, CookieName)) { HttpOnly = true });
+                return next();
+            }));
     }
 }
 

@@ -33,6 +33,16 @@ namespace Web.Framework.Tests
             return TestHost.Resolve<ISecurityService>().Login(new LoginModel { Email = email, Password = password }).GetAwaiter().GetResult();
         }
 
+        /// <summary>
+        /// Signs in as a browser does, and gives the cookies that its later requests send.
+        /// </summary>
+        public static string SignIn(string email, string password)
+        {
+            Assert.Equal(SignInStatus.Success, Login(email, password));
+            var cookies = HttpContext.Current.Response.Cookies;
+            return string.Join("; ", cookies.AllKeys.Select(name => name + "=" + cookies[name].Value));
+        }
+
         [Fact]
         public void LoginSignsTheSeededUserIn()
         {
@@ -58,15 +68,23 @@ namespace Web.Framework.Tests
         }
 
         [Fact]
-        public void TokenEndpointIssuesABearerTokenForThePasswordGrant()
+        public void TokenEndpointIssuesABearerTokenThatSignsLaterRequestsIn()
         {
             var context = TestHost.Request("/Token", "POST", "grant_type=password&username=" + Email + "&password=" + Password);
 
             Assert.Equal(200, context.Response.StatusCode);
             var token = JObject.Parse(TestHost.ResponseBody);
-            Assert.NotEmpty((string)token["access_token"]);
             Assert.Equal("bearer", (string)token["token_type"]);
             Assert.Equal(Email, (string)token["userName"]);
+            var accessToken = (string)token["access_token"];
+            TestHost.Request("/Migration/Index", bearer: accessToken);
+            Assert.Equal("Bearer", HttpContext.Current.User.Identity.AuthenticationType);
+            Assert.Equal(Email, TestHost.Resolve<IUserService>().GetById(TestHost.Resolve<IUserService>().GetUserId()).UserName);
+            Assert.True(HttpContext.Current.User.UserIsInRoles("Root"));
+
+            var altered = accessToken.Substring(0, 20) + (accessToken[20] == 'A' ? 'B' : 'A') + accessToken.Substring(21);
+            TestHost.Request("/Migration/Index", bearer: altered);
+            Assert.False(HttpContext.Current.User.Identity.IsAuthenticated);
         }
 
         [Theory]
@@ -94,15 +112,15 @@ namespace Web.Framework.Tests
         }
 
         [Fact]
-        public void RoleFilterLetsRootThroughAndRedirectsOthers()
+        public void RoleFilterLetsAnEarlierSignInOfRootThroughAndRedirectsOthers()
         {
-            Login(Email, Password);
+            TestHost.Request("/Migration/Index", cookie: SignIn(Email, Password));
             Assert.Null(Authorize());
             Assert.True(HttpContext.Current.User.UserIsInRoles("Root"));
 
-            TestHost.Request("/Migration/Index");
             TestHost.Resolve<ApplicationUserManager>().Create(new Users { Id = "plain", UserName = "plain@seed.example" }, "plain password");
-            Assert.Equal(SignInStatus.Success, Login("plain@seed.example", "plain password"));
+            TestHost.Request("/Migration/Index", cookie: SignIn("plain@seed.example", "plain password"));
+            Assert.True(HttpContext.Current.User.Identity.IsAuthenticated);
             var redirect = Assert.IsType<RedirectToRouteResult>(Authorize());
             Assert.Equal("unauthorized", redirect.RouteValues["security"]);
             Assert.False(HttpContext.Current.User.UserIsInRoles("Root"));

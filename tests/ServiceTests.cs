@@ -23,8 +23,9 @@ namespace Web.Framework.Tests
         [Fact]
         public void MenusAreInsertedUpdatedAndSoftDeletedByTheSignedInUser()
         {
-            SecurityTests.Login(SecurityTests.Email, SecurityTests.Password);
+            TestHost.Request("/Migration/Index", cookie: SecurityTests.SignIn(SecurityTests.Email, SecurityTests.Password));
             var userId = HttpContext.Current.User.Identity.GetUserId();
+            Assert.NotNull(userId);
             var first = new Menus { Menu = "Home", ControllerName = "Migration", ActionName = "Index" };
             TestHost.Resolve<IMenuBuilderService>().Insert(first).Wait();
             TestHost.Resolve<IMenuBuilderService>().Insert(new Menus { Menu = "Logs", ParentMenuId = first.Id }).Wait();

@@ -74,11 +74,12 @@ namespace Web.Framework.Tests
         }
 
         /// <summary>
-        /// Starts a request: HttpContext.Current, the OWIN pipeline, then its route.
+        /// Starts a request: HttpContext.Current, the OWIN pipeline, then its route. A browser's
+        /// cookies or an API client's token may come with it.
         /// </summary>
-        public static HttpContext Request(string path, string method = "GET", string form = null)
+        public static HttpContext Request(string path, string method = "GET", string form = null, string cookie = null, string bearer = null)
         {
-            var context = new HttpContext(_worker = new WorkerRequest(path, method, form));
+            var context = new HttpContext(_worker = new WorkerRequest(path, method, form, cookie, bearer == null ? null : "Bearer " + bearer));
             HttpContext.Current = context;
             // The host's order: the OWIN module after authentication, then routing.
             if (OwinHttpModule.Run(context))
@@ -118,11 +119,13 @@ namespace Web.Framework.Tests
 
         private class WorkerRequest : HttpWorkerRequest
         {
-            private readonly string _path, _query, _method;
+            private readonly string _path, _query, _method, _cookie, _authorization;
             private readonly byte[] _body;
 
-            public WorkerRequest(string url, string method, string form)
+            public WorkerRequest(string url, string method, string form, string cookie, string authorization)
             {
+                _cookie = cookie;
+                _authorization = authorization;
                 var parts = url.Split(new[] { '?' }, 2);
                 _path = parts[0];
                 _query = parts.Length > 1 ? parts[1] : "";
@@ -151,6 +154,10 @@ namespace Web.Framework.Tests
 
             public override string GetKnownRequestHeader(int index)
             {
+                if (index == HeaderCookie)
+                    return _cookie;
+                if (index == HeaderAuthorization)
+                    return _authorization;
                 if (_body == null)
                     return null;
                 return index == HeaderContentType ? "application/x-www-form-urlencoded"

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Owin;
+using Microsoft.Owin.Security.Cookies;
 using Microsoft.Owin.Security.OAuth;
 using Owin;
 using Web.Framework.Common.Domain.Builders;
@@ -11,7 +12,8 @@ using Web.Framework.Common.Infrastructure.Security;
 namespace Web.Framework.Common.Infrastructure.Configuration
 {
     /// <summary>
-    /// The OWIN startup: per-request context and managers, then the OAuth authorization server.
+    /// The OWIN startup: per-request context and managers, the sign-in cookie, then the OAuth
+    /// authorization server with bearer authentication.
     /// </summary>
     public class Startup : IMiddlewareBuilder
     {
@@ -21,7 +23,8 @@ namespace Web.Framework.Common.Infrastructure.Configuration
             app.CreatePerOwinContext<ApplicationUserManager>(ApplicationUserManager.Create);
             app.CreatePerOwinContext<ApplicationSignInManager>(ApplicationSignInManager.Create);
 
-            app.UseOAuthAuthorizationServer(new OAuthAuthorizationServerOptions
+            app.UseCookieAuthentication(new CookieAuthenticationOptions());
+            app.UseOAuthBearerTokens(new OAuthAuthorizationServerOptions
             {
                 TokenEndpointPath = new PathString("/Token"),
                 Provider = new ApplicationOAuthProvider("self"),
