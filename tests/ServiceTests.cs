@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web;
 using Microsoft.AspNet.Identity;
 using Web.Framework.Common.Domain.Entity;
+using Web.Framework.Common.Domain.Identity;
 using Web.Framework.Common.Domain.Schema;
 using Web.Framework.Common.Factories;
 using Web.Framework.Common.Infrastructure.Services;
@@ -57,6 +58,19 @@ namespace Web.Framework.Tests
             TestHost.Resolve<IMenuBuilderService>().Delete(first.Id).Wait();
             Assert.Equal(new[] { "Logs" }, TestHost.Resolve<IMenuBuilderService>().GetAllMenus().Select(m => m.Menu));
             Assert.Equal("Start|1", TestHost.Query("SELECT Menu, Deleted FROM Menus WHERE Id = @p0", first.Id).Single());
+        }
+
+        [Fact]
+        public void ModulesAndTheirRoleLinksAreStoredInTheMigratedTables()
+        {
+            TestHost.Request("/Migration/Index");
+            var module = TestHost.Resolve<IRepository<Module>>().Insert(new Module { ModuleName = "Sales", Controller = "Home", ViewAction = "Index" });
+            var roleId = TestHost.Query("SELECT Id FROM UserRoles").Single();
+            TestHost.Resolve<IRepository<RolesInModule>>().Insert(new RolesInModule { ModuleId = module.Id, RoleId = roleId, Look = true });
+
+            Assert.Contains(TestHost.Resolve<IRepository<Module>>().GetAll().ToList(), m => m.Id == module.Id && m.ModuleName == "Sales");
+            Assert.Contains(TestHost.Resolve<IRepository<RolesInModule>>().GetAll().ToList(), l => l.ModuleId == module.Id && l.RoleId == roleId && l.Look);
+            Assert.Equal("Sales|Home", TestHost.Query("SELECT m.ModuleName, m.Controller FROM RolesInModule l JOIN Module m ON m.Id = l.ModuleId").Single());
         }
 
         [Fact]

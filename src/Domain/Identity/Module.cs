@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using Web.Framework.Common.Domain.Schema;
 
 namespace Web.Framework.Common.Domain.Identity
@@ -7,6 +8,7 @@ namespace Web.Framework.Common.Domain.Identity
     /// A secured area defined by a controller and the actions that view, create, update and delete
     /// in it.
     /// </summary>
+    [Table("Module")]
     public class Module : BaseEntity
     {
         public Module()

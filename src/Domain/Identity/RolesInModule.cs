@@ -7,7 +7,7 @@ namespace Web.Framework.Common.Domain.Identity
     /// <summary>
     /// Links one role to one module, with flags that grant view, create, edit and delete.
     /// </summary>
-    [TableName("RolesInModule")]
+    [Table("RolesInModule")]
     public class RolesInModule   : BaseEntity
     {
 
