@@ -49,7 +49,7 @@ namespace Microsoft.AspNet.Identity.Owin
             var user = await UserManager.FindAsync(userName, password);
             if (user == null)
                 return SignInStatus.Failure;
-            AuthenticationManager.SignIn(await UserManager.CreateIdentityAsync(user, AuthenticationType));
+            AuthenticationManager.SignIn(new AuthenticationProperties { IsPersistent = isPersistent }, await UserManager.CreateIdentityAsync(user, AuthenticationType));
             return SignInStatus.Success;
         }
 

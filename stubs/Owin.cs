@@ -100,15 +100,17 @@ namespace Microsoft.Owin
         /// <summary>
         /// What the authentication middlewares do with a sign-in beyond this request.
         /// </summary>
-        internal event Action<ClaimsIdentity[]> SignedIn;
+        internal event Action<AuthenticationProperties, ClaimsIdentity[]> SignedIn;
+
+        public void SignIn(params ClaimsIdentity[] identities) => SignIn(new AuthenticationProperties(), identities);
 
         /// <summary>
         /// The signed-in identities become the request's user.
         /// </summary>
-        public void SignIn(params ClaimsIdentity[] identities)
+        public void SignIn(AuthenticationProperties properties, params ClaimsIdentity[] identities)
         {
             HttpContext.User = new ClaimsPrincipal(identities);
-            SignedIn?.Invoke(identities);
+            SignedIn?.Invoke(properties, identities);
         }
     }
 }
@@ -118,16 +120,23 @@ namespace Microsoft.Owin.Security
     public interface IAuthenticationManager
     {
         void SignIn(params ClaimsIdentity[] identities);
+        void SignIn(AuthenticationProperties properties, params ClaimsIdentity[] identities);
     }
 
     public class AuthenticationProperties
     {
+        public AuthenticationProperties() : this(null)
+        {
+        }
+
         public AuthenticationProperties(IDictionary<string, string> dictionary)
         {
             Dictionary = dictionary ?? new Dictionary<string, string>();
         }
 
         public IDictionary<string, string> Dictionary { get; }
+
+        public bool IsPersistent { get; set; }
     }
 
     /// <summary>
@@ -205,7 +214,15 @@ namespace Owin
                 var user = cookie == null ? null : TicketProtector.Unprotect(cookie.Value, CookieName);
                 if (user != null)
                     http.User = user;
-                ((OwinContext)context).SignedIn += identities => http.Response.Cookies.Add(new HttpCookie(CookieName, TicketProtector.Protect(identities, DateTime.UtcNow + Lifetime, CookieName)) { HttpOnly = true });
+                ((OwinContext)context).SignedIn += (properties, identities) =>
+                {
+                    // A persistent sign-in outlives the browser session until the ticket expires.
+                    var expires = DateTime.UtcNow + Lifetime;
+                    var signIn = new HttpCookie(CookieName, TicketProtector.Protect(identities, expires, CookieName)) { HttpOnly = true };
+                    if (properties.IsPersistent)
+                        signIn.Expires = expires;
+                    http.Response.Cookies.Add(signIn);
+                };
                 return next();
             }));
     }

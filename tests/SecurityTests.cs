@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
@@ -27,10 +28,10 @@ namespace Web.Framework.Tests
         /// <summary>
         /// Signs in through SecurityService in a new request.
         /// </summary>
-        public static SignInStatus Login(string email, string password)
+        public static SignInStatus Login(string email, string password, bool rememberMe = false)
         {
             TestHost.Request("/Migration/Index", "POST");
-            return TestHost.Resolve<ISecurityService>().Login(new LoginModel { Email = email, Password = password }).GetAwaiter().GetResult();
+            return TestHost.Resolve<ISecurityService>().Login(new LoginModel { Email = email, Password = password, RememberMe = rememberMe }).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -56,6 +57,11 @@ namespace Web.Framework.Tests
             Assert.Equal(user.Identity.GetUserId(), userService.GetUserId());
             Assert.Equal(Email, userService.GetById(userService.GetUserId()).UserName);
             Assert.Equal(Email, userService.GetByIdAsync(userService.GetUserId()).Result.Email);
+            Assert.Equal(DateTime.MinValue, HttpContext.Current.Response.Cookies[".AspNet.Cookies"].Expires);
+
+            Assert.Equal(SignInStatus.Success, Login(Email, Password, rememberMe: true));
+            var expires = HttpContext.Current.Response.Cookies[".AspNet.Cookies"].Expires;
+            Assert.InRange(expires, DateTime.UtcNow.AddDays(14).AddMinutes(-1), DateTime.UtcNow.AddDays(14));
         }
 
         [Theory]
