@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations.Schema;
-using System.Web.DynamicData;
 using Web.Framework.Common.Domain.Schema;
 
 namespace Web.Framework.Common.Domain.Identity
