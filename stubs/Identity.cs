@@ -42,6 +42,15 @@ namespace Microsoft.AspNet.Identity
         Task<IList<string>> GetRolesAsync(TUser user);
     }
 
+    public interface IUserLockoutStore<TUser, in TKey> : IUserStore<TUser, TKey> where TUser : class, IUser<TKey>
+    {
+        Task<DateTimeOffset> GetLockoutEndDateAsync(TUser user);
+        Task SetLockoutEndDateAsync(TUser user, DateTimeOffset lockoutEnd);
+        Task<int> IncrementAccessFailedCountAsync(TUser user);
+        Task ResetAccessFailedCountAsync(TUser user);
+        Task<bool> GetLockoutEnabledAsync(TUser user);
+    }
+
     public interface IRoleStore<TRole, in TKey> : IDisposable where TRole : IRole<TKey>
     {
         Task CreateAsync(TRole role);
@@ -110,6 +119,9 @@ namespace Microsoft.AspNet.Identity
         public PasswordHasher PasswordHasher { get; set; } = new PasswordHasher();
         private IUserPasswordStore<TUser, TKey> PasswordStore => (IUserPasswordStore<TUser, TKey>)Store;
         private IUserRoleStore<TUser, TKey> RoleStore => (IUserRoleStore<TUser, TKey>)Store;
+        private IUserLockoutStore<TUser, TKey> LockoutStore => (IUserLockoutStore<TUser, TKey>)Store;
+        public int MaxFailedAccessAttemptsBeforeLockout { get; set; }
+        public TimeSpan DefaultAccountLockoutTimeSpan { get; set; }
 
         public virtual async Task<IdentityResult> CreateAsync(TUser user, string password)
         {
@@ -145,6 +157,39 @@ namespace Microsoft.AspNet.Identity
         {
             var hash = await PasswordStore.GetPasswordHashAsync(user);
             return hash != null && password != null && PasswordHasher.VerifyHashedPassword(hash, password);
+        }
+
+        /// <summary>
+        /// True while lockout is on for the user and its lockout end lies ahead.
+        /// </summary>
+        public virtual async Task<bool> IsLockedOutAsync(TKey userId)
+        {
+            var user = await FindByIdAsync(userId) ?? throw new InvalidOperationException("UserId not found.");
+            return await LockoutStore.GetLockoutEnabledAsync(user) && await LockoutStore.GetLockoutEndDateAsync(user) >= DateTimeOffset.UtcNow;
+        }
+
+        /// <summary>
+        /// Counts a failed sign-in; at MaxFailedAccessAttemptsBeforeLockout the user's lockout ends
+        /// DefaultAccountLockoutTimeSpan from now and the count starts again.
+        /// </summary>
+        public virtual async Task<IdentityResult> AccessFailedAsync(TKey userId)
+        {
+            var user = await FindByIdAsync(userId) ?? throw new InvalidOperationException("UserId not found.");
+            if (await LockoutStore.IncrementAccessFailedCountAsync(user) >= MaxFailedAccessAttemptsBeforeLockout)
+            {
+                await LockoutStore.SetLockoutEndDateAsync(user, DateTimeOffset.UtcNow.Add(DefaultAccountLockoutTimeSpan));
+                await LockoutStore.ResetAccessFailedCountAsync(user);
+            }
+            await Store.UpdateAsync(user);
+            return IdentityResult.Success;
+        }
+
+        public virtual async Task<IdentityResult> ResetAccessFailedCountAsync(TKey userId)
+        {
+            var user = await FindByIdAsync(userId) ?? throw new InvalidOperationException("UserId not found.");
+            await LockoutStore.ResetAccessFailedCountAsync(user);
+            await Store.UpdateAsync(user);
+            return IdentityResult.Success;
         }
 
         public virtual async Task<ClaimsIdentity> CreateIdentityAsync(TUser user, string authenticationType)

@@ -41,16 +41,29 @@ namespace Microsoft.AspNet.Identity.Owin
         public IAuthenticationManager AuthenticationManager { get; set; }
 
         /// <summary>
-        /// Signs the user in when the password matches. No lockout is kept, so shouldLockout
-        /// changes nothing.
+        /// Signs the user in when the password matches and the user is not locked out. With
+        /// shouldLockout a wrong password counts towards the user's lockout.
         /// </summary>
         public virtual async Task<SignInStatus> PasswordSignInAsync(string userName, string password, bool isPersistent, bool shouldLockout)
         {
-            var user = await UserManager.FindAsync(userName, password);
+            var user = await UserManager.FindByNameAsync(userName);
             if (user == null)
                 return SignInStatus.Failure;
-            AuthenticationManager.SignIn(new AuthenticationProperties { IsPersistent = isPersistent }, await UserManager.CreateIdentityAsync(user, AuthenticationType));
-            return SignInStatus.Success;
+            if (await UserManager.IsLockedOutAsync(user.Id))
+                return SignInStatus.LockedOut;
+            if (await UserManager.CheckPasswordAsync(user, password))
+            {
+                await UserManager.ResetAccessFailedCountAsync(user.Id);
+                AuthenticationManager.SignIn(new AuthenticationProperties { IsPersistent = isPersistent }, await UserManager.CreateIdentityAsync(user, AuthenticationType));
+                return SignInStatus.Success;
+            }
+            if (shouldLockout)
+            {
+                await UserManager.AccessFailedAsync(user.Id);
+                if (await UserManager.IsLockedOutAsync(user.Id))
+                    return SignInStatus.LockedOut;
+            }
+            return SignInStatus.Failure;
         }
 
         public void Dispose()

@@ -74,6 +74,17 @@ namespace Web.Framework.Tests
         }
 
         [Fact]
+        public void FiveWrongPasswordsLockAUserWithLockoutOut()
+        {
+            TestHost.Request("/Migration/Index");
+            TestHost.Resolve<ApplicationUserManager>().Create(new Users { Id = "locked", UserName = "locked@seed.example", LockoutEnabled = true }, "locked password");
+
+            Assert.Equal(new[] { SignInStatus.Failure, SignInStatus.Failure, SignInStatus.Failure, SignInStatus.Failure, SignInStatus.LockedOut },
+                Enumerable.Range(0, 5).Select(i => Login("locked@seed.example", "wrong")).ToArray());
+            Assert.Equal(SignInStatus.LockedOut, Login("locked@seed.example", "locked password"));
+        }
+
+        [Fact]
         public void TokenEndpointIssuesABearerTokenThatSignsLaterRequestsIn()
         {
             var context = TestHost.Request("/Token", "POST", "grant_type=password&username=" + Email + "&password=" + Password);

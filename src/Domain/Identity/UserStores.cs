@@ -9,9 +9,9 @@ using Web.Framework.Common.Domain.Builders;
 namespace Web.Framework.Common.Domain.Identity
 {
     /// <summary>
-    /// An ASP.NET Identity user store over Entity Framework, with password hashes and roles.
+    /// An ASP.NET Identity user store over Entity Framework, with password hashes, roles and lockout.
     /// </summary>
-    public class UserStores : IUserPasswordStore<Users, string>, IUserRoleStore<Users, string>
+    public class UserStores : IUserPasswordStore<Users, string>, IUserRoleStore<Users, string>, IUserLockoutStore<Users, string>
     {
         /// <summary>
         /// The store disposes this context, as RoleStores does.
@@ -84,6 +84,35 @@ namespace Web.Framework.Common.Domain.Identity
         public async Task<IList<string>> GetRolesAsync(Users user)
         {
             return await _users.Where(u => u.Id == user.Id).SelectMany(u => u.UserRoles.Select(r => r.Name)).ToListAsync();
+        }
+
+        public Task<DateTimeOffset> GetLockoutEndDateAsync(Users user)
+        {
+            return Task.FromResult(user.LockoutEndDateUtc.HasValue
+                ? new DateTimeOffset(DateTime.SpecifyKind(user.LockoutEndDateUtc.Value, DateTimeKind.Utc))
+                : new DateTimeOffset());
+        }
+
+        public Task SetLockoutEndDateAsync(Users user, DateTimeOffset lockoutEnd)
+        {
+            user.LockoutEndDateUtc = lockoutEnd.UtcDateTime;
+            return Task.FromResult(0);
+        }
+
+        public Task<int> IncrementAccessFailedCountAsync(Users user)
+        {
+            return Task.FromResult(++user.AccessFailedCount);
+        }
+
+        public Task ResetAccessFailedCountAsync(Users user)
+        {
+            user.AccessFailedCount = 0;
+            return Task.FromResult(0);
+        }
+
+        public Task<bool> GetLockoutEnabledAsync(Users user)
+        {
+            return Task.FromResult(user.LockoutEnabled);
         }
 
         public void Dispose()

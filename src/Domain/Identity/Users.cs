@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Microsoft.AspNet.Identity;
 using Web.Framework.Common.Domain.Schema;
@@ -21,6 +22,7 @@ namespace Web.Framework.Common.Domain.Identity
         public bool TwoFactorEnabled { get; set; }
         public bool LockoutEnabled { get; set; }
         public int AccessFailedCount { get; set; }
+        public DateTime? LockoutEndDateUtc { get; set; }
         public int TenantCode { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.AspNet.Identity;
 using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin;
@@ -17,7 +18,12 @@ namespace Web.Framework.Common.Infrastructure.Configuration
         /// </summary>
         public static ApplicationUserManager Create(IdentityFactoryOptions<ApplicationUserManager> options, IOwinContext context)
         {
-            return new ApplicationUserManager(new UserStores(context.Get<ModelDb>()));
+            // Five wrong passwords in a row lock a user with lockout on out for five minutes.
+            return new ApplicationUserManager(new UserStores(context.Get<ModelDb>()))
+            {
+                MaxFailedAccessAttemptsBeforeLockout = 5,
+                DefaultAccountLockoutTimeSpan = TimeSpan.FromMinutes(5)
+            };
         }
     }
 }

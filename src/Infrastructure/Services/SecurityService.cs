@@ -20,9 +20,9 @@ namespace Web.Framework.Common.Infrastructure.Services
 
         public async Task<SignInStatus> Login(Models.LoginModel item)
         {
-            // The final false disables lockout counting on failed attempts. A null RememberMe
-            // counts as false.
-            var res = await _signInManager.PasswordSignInAsync(item.Email, item.Password, item.RememberMe.GetValueOrDefault(), false);
+            // The final true counts failed attempts towards lockout. A null RememberMe counts as
+            // false.
+            var res = await _signInManager.PasswordSignInAsync(item.Email, item.Password, item.RememberMe.GetValueOrDefault(), true);
             return res;
         }
     }
