@@ -43,6 +43,7 @@ namespace Web.Framework.Tests
             var factory = new ExternalControllerFactory();
             Assert.IsType<BaseController>(factory.CreateController(request, "Base"));
             Assert.Null(factory.CreateController(request, "NoSuchName"));
+            Assert.Null(factory.CreateController(request, "Framework"));
             var controller = new DisposableController();
             factory.ReleaseController(controller);
             Assert.True(controller.Disposed);
@@ -55,7 +56,7 @@ namespace Web.Framework.Tests
         }
 
         [Fact]
-        public void DependencyRegistrarWiresTheServicesInAutofac()
+        public void DependencyRegistrarsWireTheServicesInAutofacAndLightInject()
         {
             TestHost.UseMigratedDatabase();
             TestHost.Request("/Migration/Index");
@@ -72,6 +73,14 @@ namespace Web.Framework.Tests
                 Assert.Equal("Test is required", validator.Validate(new ValidationContext<TestModel>(new TestModel())).Errors.Single().ErrorMessage);
                 Assert.True(validator.Validate(new ValidationContext<TestModel>(new TestModel { Test = "given" })).IsValid);
             }
+            var lightInject = new LightInject.ServiceContainer();
+            new HomeRegistrar().Load(lightInject);
+            Assert.IsType<HomeService>(lightInject.GetInstance(typeof(IHomeService)));
+        }
+
+        private class HomeRegistrar : LightInjectDependencyRegistrar
+        {
+            public override void Load(LightInject.ServiceContainer serviceContainer) => serviceContainer.Register<IHomeService, HomeService>();
         }
 
         private enum Described

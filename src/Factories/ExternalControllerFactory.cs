@@ -11,11 +11,11 @@ namespace Web.Framework.Common.Factories
         public IController CreateController(RequestContext requestContext, string controllerName)
         {
             // Scans every type in every loaded assembly on each request, then picks the first
-            // match by substring of the full name; load order decides ties, and Activator needs a
-            // public parameterless constructor.
+            // whose name is the controller name followed by "Controller"; load order decides ties,
+            // and Activator needs a public parameterless constructor.
             IController controller = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes().Where(m => typeof(IController).IsAssignableFrom(m)))
                                                                            .Where(x => !x.IsAbstract)
-                                                                           .Where(x => x.FullName.Contains(controllerName))
+                                                                           .Where(x => x.Name == controllerName + "Controller")
                                                                            .Select(x => (IController)Activator.CreateInstance(x)).FirstOrDefault();           
             // Null when nothing matches; MVC then reports the controller as not found.
             return controller;

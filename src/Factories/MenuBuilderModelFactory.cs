@@ -49,10 +49,10 @@ namespace Web.Framework.Common.Factories
             if (string.IsNullOrEmpty(controllerName))
                 return new List<string>();
 
-            // Matching uses Contains, so "Menu" also matches "MenuBuilder", and only the first
-            // matching controller's public ActionResult methods are listed.
+            // The controller's name must match whole, so "Menu" does not match "MenuBuilder", and
+            // only the first matching controller's public ActionResult methods are listed.
             var action = AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(x => x.GetTypes().Where(g => g.Name.Replace("Controller", "").Contains(controllerName.Replace("Controller", ""))).Where(m => typeof(Controller).IsAssignableFrom(m)).Select(m => m.GetMethods(BindingFlags.Instance | BindingFlags.Public))).FirstOrDefault()?.Where(x => x.ReturnType.Name == "ActionResult").ToList();
+                .SelectMany(x => x.GetTypes().Where(g => g.Name.Replace("Controller", "") == controllerName.Replace("Controller", "")).Where(m => typeof(Controller).IsAssignableFrom(m)).Select(m => m.GetMethods(BindingFlags.Instance | BindingFlags.Public))).FirstOrDefault()?.Where(x => x.ReturnType.Name == "ActionResult").ToList();
             return action?.Select(x => x.Name).ToList();
         }
         #endregion
