@@ -1,4 +1,4 @@
-using System.ComponentModel.Design;
+using LightInject;
 
 namespace Web.Framework.Common.Infrastructure.DependencyContainerRegistrar
 {
