@@ -1,4 +1,5 @@
 using System.Web.Mvc;
+using Web.Framework.Common.Infrastructure.Configuration;
 using Web.Framework.Controllers;
 using Xunit;
 
@@ -18,6 +19,11 @@ namespace Web.Framework.Tests
             // MVC's controller activator asks the resolver that EnableMvc set.
             var view = Assert.IsType<ViewResult>(TestHost.Resolve<MigrationController>().Index());
             Assert.Equal("", view.ViewName);
+
+            // The host makes more application instances for concurrent requests; they share the resolver.
+            var resolver = DependencyResolver.Current;
+            new GlobalConfig();
+            Assert.Same(resolver, DependencyResolver.Current);
         }
     }
 }

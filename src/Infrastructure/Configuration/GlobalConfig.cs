@@ -24,12 +24,20 @@ namespace Web.Framework.Common.Infrastructure.Configuration
 {
     public class GlobalConfig : HttpApplication
     {
+        private static readonly object ConfigureLock = new object();
+        private static bool _configured;
 
         public GlobalConfig()
         {
-            // Runs for every HttpApplication instance, and ASP.NET creates several, so the setup
-            // is repeated each time.
-            ConfigureService(new ServiceCollection());
+            // ASP.NET creates several HttpApplication instances; the first one sets up the
+            // container and MVC's resolver, and the others share them.
+            lock (ConfigureLock)
+            {
+                if (_configured)
+                    return;
+                ConfigureService(new ServiceCollection());
+                _configured = true;
+            }
         }
 
         protected virtual void ConfigureService(IServiceCollection services)
