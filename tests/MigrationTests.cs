@@ -54,7 +54,7 @@ namespace Web.Framework.Tests
             TestHost.Request("/Migration/Migration", "POST");
             var manager = TestHost.Resolve<IMigrationManager>();
 
-            manager.Run();
+            Assert.ThrowsAny<System.Exception>(manager.Run);
 
             var log = TestHost.Query("SELECT Controller, Action, Method, Errors FROM Logs").Single();
             Assert.StartsWith("Migration|Migration|POST|", log);

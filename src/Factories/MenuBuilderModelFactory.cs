@@ -32,12 +32,12 @@ namespace Web.Framework.Common.Factories
         #region Utilities
 
         /// <summary>
-        /// Collects the name of every Controller subclass in all loaded assemblies, with the
+        /// Collects the name of every concrete Controller subclass in all loaded assemblies, with the
         /// "Controller" text removed, e.g. "MenuBuilderController" becomes "MenuBuilder".
         /// </summary>
         public List<string> GetAllController()
         {
-            var controllers = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes().Where(m => typeof(Controller).IsAssignableFrom(m)));
+            var controllers = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes().Where(m => typeof(Controller).IsAssignableFrom(m) && !m.IsAbstract));
             return controllers.Select(x => x.Name.Replace("Controller", "")).ToList();
         }
 

@@ -37,8 +37,7 @@ namespace Web.Framework.Common.Domain.Builders
                 });
                 _db.SaveChanges();
                 var userId = Guid.NewGuid().ToString();
-                // The result of Create is not checked, so a rejected password or duplicate name
-                // still reaches AddToRole.
+                // A rejected password or duplicate name stops the seed with Create's errors.
                 var user = _userManager.Create(new Users
                 {
                     Id = userId,
@@ -53,11 +52,17 @@ namespace Web.Framework.Common.Domain.Builders
                     FirstName = "Data",
                     LastName = "Controller"
                 }, "<DEFAULT_PASSWORD>");
+                if (!user.Succeeded)
+                    throw new InvalidOperationException(string.Join(" ", user.Errors));
                 _userManager.AddToRole(userId, "Root");
             }
             catch (Exception e)
             {
                 throw e;
+            }
+            finally
+            {
+                _db.Dispose();
             }
         }
 

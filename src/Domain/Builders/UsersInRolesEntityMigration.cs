@@ -21,14 +21,14 @@ namespace Web.Framework.Common.Domain.Builders
 
         public override void Up()
         {
-            // Create the Users in Roles table if it doesn't already exists.
-            if (Schema.Table("UsersInRoles").Exists())
-                return;
-            // Both columns marked PrimaryKey form one composite key, so a user can hold each role
-            // only once.
-            Create.Table("UsersInRoles")
-                .WithColumn("UserId").AsString(128).PrimaryKey()
-                .WithColumn("RoleId").AsString(128).PrimaryKey();
+            // Create the Users in Roles table if it doesn't already exists; the keys below are
+            // created either way.
+            if (!Schema.Table("UsersInRoles").Exists())
+                // Both columns marked PrimaryKey form one composite key, so a user can hold each role
+                // only once.
+                Create.Table("UsersInRoles")
+                    .WithColumn("UserId").AsString(128).PrimaryKey()
+                    .WithColumn("RoleId").AsString(128).PrimaryKey();
 
             Create.ForeignKey()
                 .FromTable("UserClaims")

@@ -1,5 +1,6 @@
 using System;
 using System.Data.Entity;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -51,14 +52,14 @@ namespace Web.Framework.Common.Infrastructure.Extension
         }
 
         /// <summary>
-        /// UserRoles is a comma-separated list. Entries are not trimmed, so "Admin, User" yields "
-        /// User", which matches no role.
+        /// UserRoles is a comma-separated list. Entries are trimmed, so "Admin, User" yields
+        /// "Admin" and "User".
         /// </summary>
         void UserRoleValidation(AuthorizationContext filterContext)
         {
             if (!String.IsNullOrEmpty(UserRoles))
             {
-                string[] bannedCity = UserRoles.Split(',');
+                string[] bannedCity = UserRoles.Split(',').Select(x => x.Trim()).ToArray();
                 // Passing any one listed role is enough.
                 if (!AuthorizationHelper.UserIsInRoles(filterContext.HttpContext.User, bannedCity))
                 {

@@ -60,7 +60,7 @@ namespace Web.Framework.Common.Infrastructure.Services
             catch (Exception e)
             {
                 Console.WriteLine(e);
-                throw new NullReferenceException(errorMessage);
+                throw new InvalidOperationException(errorMessage, e);
             }
         }
     }

@@ -67,6 +67,7 @@ namespace Web.Framework.Common.Infrastructure.Services
             catch (Exception ex)
             {
                 _logsService.LogError(ex.Message);
+                throw;
             }
         }
 

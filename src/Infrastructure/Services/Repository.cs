@@ -31,9 +31,8 @@ namespace Web.Framework.Common.Infrastructure.Services
 
         public IQueryable<TEntity> GetAll(Expression<Func<TEntity, bool>> filter)
         {
-            // With a null filter the raw set is returned, so soft-deleted rows are included in
-            // that case.
-            if (filter == null) return entity;
+            // With a null filter every row that is not soft-deleted is returned.
+            if (filter == null) return GetAll();
 
             return entity.Where(x => x.Deleted != true).Where(filter);
         }
