@@ -82,6 +82,7 @@ namespace Web.Framework.Tests
             Assert.Equal(new[] { SignInStatus.Failure, SignInStatus.Failure, SignInStatus.Failure, SignInStatus.Failure, SignInStatus.LockedOut },
                 Enumerable.Range(0, 5).Select(i => Login("locked@seed.example", "wrong")).ToArray());
             Assert.Equal(SignInStatus.LockedOut, Login("locked@seed.example", "locked password"));
+            Assert.Equal(400, TestHost.Request("/Token", "POST", "grant_type=password&username=locked@seed.example&password=locked password").Response.StatusCode);
         }
 
         [Fact]

@@ -34,7 +34,18 @@ namespace Web.Framework.Common.Infrastructure.Providers
             // the token request.
             ApplicationUserManager userManager = DependencyResolver.Current.GetService<ApplicationUserManager>();
 
-            Users user = await userManager.FindAsync(context.UserName, context.Password);
+            Users user = await userManager.FindByNameAsync(context.UserName);
+            // As at login, a locked-out user gets no token and a wrong password counts towards
+            // lockout.
+            if (user != null && await userManager.IsLockedOutAsync(user.Id))
+                user = null;
+            else if (user != null && !await userManager.CheckPasswordAsync(user, context.Password))
+            {
+                await userManager.AccessFailedAsync(user.Id);
+                user = null;
+            }
+            else if (user != null)
+                await userManager.ResetAccessFailedCountAsync(user.Id);
 
             if (user == null)
             {
