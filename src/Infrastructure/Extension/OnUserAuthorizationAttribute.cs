@@ -1,6 +1,5 @@
 using System;
 using System.Data.Entity;
-using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -52,14 +51,14 @@ namespace Web.Framework.Common.Infrastructure.Extension
         }
 
         /// <summary>
-        /// UserRoles is a comma-separated list. Entries are trimmed, so "Admin, User" yields
-        /// "Admin" and "User".
+        /// UserRoles is a comma-separated list. Entries are not trimmed, so "Admin, User" yields "
+        /// User", which matches no role.
         /// </summary>
         void UserRoleValidation(AuthorizationContext filterContext)
         {
             if (!String.IsNullOrEmpty(UserRoles))
             {
-                string[] bannedCity = UserRoles.Split(',').Select(x => x.Trim()).ToArray();
+                string[] bannedCity = UserRoles.Split(',');
                 // Passing any one listed role is enough.
                 if (!AuthorizationHelper.UserIsInRoles(filterContext.HttpContext.User, bannedCity))
                 {
