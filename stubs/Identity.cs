@@ -134,13 +134,15 @@ namespace Microsoft.AspNet.Identity
 
         public virtual async Task<IdentityResult> AddToRoleAsync(TKey userId, string role)
         {
-            var user = await FindByIdAsync(userId) ?? throw new InvalidOperationException("UserId not found.");
+            var user = await FindExistingAsync(userId);
             await RoleStore.AddToRoleAsync(user, role);
             await Store.UpdateAsync(user);
             return IdentityResult.Success;
         }
 
         public virtual Task<TUser> FindByIdAsync(TKey userId) => Store.FindByIdAsync(userId);
+
+        private async Task<TUser> FindExistingAsync(TKey userId) => await FindByIdAsync(userId) ?? throw new InvalidOperationException("UserId not found.");
 
         public virtual Task<TUser> FindByNameAsync(string userName) => Store.FindByNameAsync(userName);
 
@@ -164,7 +166,7 @@ namespace Microsoft.AspNet.Identity
         /// </summary>
         public virtual async Task<bool> IsLockedOutAsync(TKey userId)
         {
-            var user = await FindByIdAsync(userId) ?? throw new InvalidOperationException("UserId not found.");
+            var user = await FindExistingAsync(userId);
             return await LockoutStore.GetLockoutEnabledAsync(user) && await LockoutStore.GetLockoutEndDateAsync(user) >= DateTimeOffset.UtcNow;
         }
 
@@ -174,7 +176,7 @@ namespace Microsoft.AspNet.Identity
         /// </summary>
         public virtual async Task<IdentityResult> AccessFailedAsync(TKey userId)
         {
-            var user = await FindByIdAsync(userId) ?? throw new InvalidOperationException("UserId not found.");
+            var user = await FindExistingAsync(userId);
             if (await LockoutStore.IncrementAccessFailedCountAsync(user) >= MaxFailedAccessAttemptsBeforeLockout)
             {
                 await LockoutStore.SetLockoutEndDateAsync(user, DateTimeOffset.UtcNow.Add(DefaultAccountLockoutTimeSpan));
@@ -186,7 +188,7 @@ namespace Microsoft.AspNet.Identity
 
         public virtual async Task<IdentityResult> ResetAccessFailedCountAsync(TKey userId)
         {
-            var user = await FindByIdAsync(userId) ?? throw new InvalidOperationException("UserId not found.");
+            var user = await FindExistingAsync(userId);
             await LockoutStore.ResetAccessFailedCountAsync(user);
             await Store.UpdateAsync(user);
             return IdentityResult.Success;

@@ -37,15 +37,18 @@ namespace Web.Framework.Common.Infrastructure.Providers
             Users user = await userManager.FindByNameAsync(context.UserName);
             // As at login, a locked-out user gets no token and a wrong password counts towards
             // lockout.
-            if (user != null && await userManager.IsLockedOutAsync(user.Id))
-                user = null;
-            else if (user != null && !await userManager.CheckPasswordAsync(user, context.Password))
+            if (user != null)
             {
-                await userManager.AccessFailedAsync(user.Id);
-                user = null;
+                if (await userManager.IsLockedOutAsync(user.Id))
+                    user = null;
+                else if (!await userManager.CheckPasswordAsync(user, context.Password))
+                {
+                    await userManager.AccessFailedAsync(user.Id);
+                    user = null;
+                }
+                else
+                    await userManager.ResetAccessFailedCountAsync(user.Id);
             }
-            else if (user != null)
-                await userManager.ResetAccessFailedCountAsync(user.Id);
 
             if (user == null)
             {
