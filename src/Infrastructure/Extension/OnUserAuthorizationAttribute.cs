@@ -58,9 +58,9 @@ namespace Web.Framework.Common.Infrastructure.Extension
         {
             if (!String.IsNullOrEmpty(UserRoles))
             {
-                string[] bannedCity = UserRoles.Split(',');
+                string[] roles = UserRoles.Split(',');
                 // Passing any one listed role is enough.
-                if (!AuthorizationHelper.UserIsInRoles(filterContext.HttpContext.User, bannedCity))
+                if (!AuthorizationHelper.UserIsInRoles(filterContext.HttpContext.User, roles))
                 {
                     filterContext.Result = new RedirectToRouteResult(
                         new RouteValueDictionary(new { security = "unauthorized" }));

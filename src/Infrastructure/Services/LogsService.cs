@@ -15,11 +15,11 @@ namespace Web.Framework.Common.Infrastructure.Services
 
         public void Insert(Logs item)
         {
-            var Action = HttpContext.Current.Request.RequestContext.RouteData.Values["Action"].ToString();
-            var Controller = HttpContext.Current.Request.RequestContext.RouteData.Values["Controller"].ToString();
+            var action = HttpContext.Current.Request.RequestContext.RouteData.Values["Action"].ToString();
+            var controller = HttpContext.Current.Request.RequestContext.RouteData.Values["Controller"].ToString();
 
-            item.Action = Action;
-            item.Controller = Controller;
+            item.Action = action;
+            item.Controller = controller;
             _logsRepo.Insert(item);
         }
 
@@ -27,12 +27,12 @@ namespace Web.Framework.Common.Infrastructure.Services
         {
             try
             {
-                var Action = HttpContext.Current.Request.RequestContext.RouteData.Values["Action"].ToString();
-                var Controller = HttpContext.Current.Request.RequestContext.RouteData.Values["Controller"].ToString();
+                var action = HttpContext.Current.Request.RequestContext.RouteData.Values["Action"].ToString();
+                var controller = HttpContext.Current.Request.RequestContext.RouteData.Values["Controller"].ToString();
                 _logsRepo.Insert(new Logs()
                 {
-                    Action = Action,
-                    Controller = Controller,
+                    Action = action,
+                    Controller = controller,
                     Errors = HttpContext.Current.Server.GetLastError().Message,
                     Method = HttpContext.Current.Request.HttpMethod,
                 });
@@ -47,12 +47,12 @@ namespace Web.Framework.Common.Infrastructure.Services
         {
             try
             {
-                var Action = HttpContext.Current.Request.RequestContext.RouteData.Values["Action"].ToString();
-                var Controller = HttpContext.Current.Request.RequestContext.RouteData.Values["Controller"].ToString();
+                var action = HttpContext.Current.Request.RequestContext.RouteData.Values["Action"].ToString();
+                var controller = HttpContext.Current.Request.RequestContext.RouteData.Values["Controller"].ToString();
                 _logsRepo.Insert(new Logs()
                 {
-                    Action = Action,
-                    Controller = Controller,
+                    Action = action,
+                    Controller = controller,
                     Errors = errorMessage,
                     Method = HttpContext.Current.Request.HttpMethod
                 });

@@ -90,10 +90,10 @@ namespace Web.Framework.Common.Infrastructure.Services
             return list;
         }
 
-        public void BuildTable<TEntity>(ICreateExpressionRoot Create) 
+        public void BuildTable<TEntity>(ICreateExpressionRoot create)
         {
             var entityBuilder =
-                (Create.Table(typeof(TEntity).Name))
+                (create.Table(typeof(TEntity).Name))
                 as CreateTableExpressionBuilder;
 
             var type = typeof(TEntity);
