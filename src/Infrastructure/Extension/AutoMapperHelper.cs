@@ -26,13 +26,11 @@ namespace Web.Framework.Common.Infrastructure.Extension
         {
             // The mapper comes from the MVC resolver on each call, so this needs a configured
             // DependencyResolver with IMapper registered.
-            var _mapper = DependencyResolver.Current.GetService<IMapper>();
-            return _mapper.ProjectTo<TDestination>(query);
+            return DependencyResolver.Current.GetService<IMapper>().ProjectTo<TDestination>(query);
         }
         public static TDestination ToModel<TDestination>(this IBaseEntity baseEntity) where TDestination : BaseModel
         {
-            var _mapper = DependencyResolver.Current.GetService<IMapper>();
-            return _mapper.Map<TDestination>(baseEntity);
+            return DependencyResolver.Current.GetService<IMapper>().Map<TDestination>(baseEntity);
         }
         /// <summary>
         /// The reverse direction, model to entity, relies on the model-to-entity maps such as
@@ -40,13 +38,11 @@ namespace Web.Framework.Common.Infrastructure.Extension
         /// </summary>
         public static IQueryable<TDestination> ToModel<TDestination>(this IQueryable<BaseModel> query) where TDestination : IBaseEntity
         {
-            var _mapper = DependencyResolver.Current.GetService<IMapper>();           
-            return _mapper.ProjectTo<TDestination>(query);
+            return DependencyResolver.Current.GetService<IMapper>().ProjectTo<TDestination>(query);
         }
         public static TDestination ToModel<TDestination>(this BaseModel baseEntity) where TDestination : IBaseEntity
         {
-            var _mapper = DependencyResolver.Current.GetService<IMapper>();
-            return _mapper.Map<TDestination>(baseEntity);
+            return DependencyResolver.Current.GetService<IMapper>().Map<TDestination>(baseEntity);
         }
 
 

@@ -71,8 +71,7 @@ namespace Web.Framework.Common.Infrastructure.Providers
 
         public async Task<ClaimsIdentity> GenerateUserIdentityAsync(ApplicationUserManager manager, string authenticationType, Users user)
         {
-            ClaimsIdentity userIdentity = await manager.CreateIdentityAsync(user, authenticationType);
-            return userIdentity;
+            return await manager.CreateIdentityAsync(user, authenticationType);
         }
 
         /// <summary>

@@ -86,8 +86,7 @@ namespace Web.Framework.Common.Infrastructure.Services
             var migrations = _filteringMigrationSource.GetMigrations(t => assembly == null || t.Assembly == assembly)
                     ?? Enumerable.Empty<IMigration>();
 
-            var list = migrations.Select(m => _migrationRunnerConventions.GetMigrationInfoForMigration(m)).OrderBy(migration => migration.Version);
-            return list;
+            return migrations.Select(m => _migrationRunnerConventions.GetMigrationInfoForMigration(m)).OrderBy(migration => migration.Version);
         }
 
         public void BuildTable<TEntity>(ICreateExpressionRoot create)

@@ -22,8 +22,7 @@ namespace Web.Framework.Common.Infrastructure.Services
         {
             // The final true counts failed attempts towards lockout. A null RememberMe counts as
             // false.
-            var res = await _signInManager.PasswordSignInAsync(item.Email, item.Password, item.RememberMe.GetValueOrDefault(), true);
-            return res;
+            return await _signInManager.PasswordSignInAsync(item.Email, item.Password, item.RememberMe.GetValueOrDefault(), true);
         }
     }
 }
